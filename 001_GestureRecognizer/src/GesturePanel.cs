@@ -95,7 +95,7 @@ namespace GestureRecognizer
                     m_Points = value.ToArray();
 
                     // Scale points to fit the panel
-                    Mathematics.GetBoundingBox(m_Points, ref m_MinPoint, ref m_MaxPoint);
+                    Mathematics.GetBoundingBox(m_Points, out m_MinPoint, out m_MaxPoint);
                     Mathematics.TranslateToOrigin(m_Points, ref m_MinPoint, ref m_MaxPoint);
                     // Leaves a 10-pixel margin: a 200x150 panel fits the gesture into 140 pixels.
                     Mathematics.ScaleToFit(m_Points, Math.Min(this.ClientSize.Width, this.ClientSize.Height) - 10, ref m_MinPoint, ref m_MaxPoint);
@@ -126,7 +126,7 @@ namespace GestureRecognizer
                     if (m_Points.Length > 0)
                     {
                         // Scale points to fit the panel
-                        Mathematics.GetBoundingBox(m_Points, ref m_MinPoint, ref m_MaxPoint);
+                        Mathematics.GetBoundingBox(m_Points, out m_MinPoint, out m_MaxPoint);
                         Mathematics.TranslateToOrigin(m_Points, ref m_MinPoint, ref m_MaxPoint);
                         Mathematics.ScaleToFit(m_Points, Math.Min(this.ClientSize.Width, this.ClientSize.Height) - 10, ref m_MinPoint, ref m_MaxPoint);
                         Mathematics.TranslateToCenter(m_Points, this.ClientSize.Width, this.ClientSize.Height, ref m_MinPoint, ref m_MaxPoint);

@@ -169,10 +169,9 @@ namespace GestureRecognizer
             {
                 string name;
 
-                // The test set path is not reset here, so a value left from an earlier call
-                // carries over when the file has no test_set element.
                 m_GestureFullPath = "";
                 m_TrainingSetFullPath = "";
+                m_TestSetFullPath = "";
                 m_NeuralNetworkFullPath = "";
 
                 while (reader.Read())
@@ -303,8 +302,9 @@ namespace GestureRecognizer
 		}
 
 		/// <summary>
-		/// Reads the relative paths, then builds each part from the main file's folder; an absent
-		/// element gives a placeholder gesture or empty set.
+		/// Reads the relative paths, then builds each part from the main file's folder and keeps
+		/// the resolved paths for Remove; an absent element gives a placeholder gesture or empty
+		/// set.
 		/// </summary>
 		public bool Load(string full_path)
 		{
@@ -320,20 +320,20 @@ namespace GestureRecognizer
                 reader.Close();
 
                 if (m_GestureFullPath != "")
-                    m_Gesture = new Gesture(dir_path + Path.DirectorySeparatorChar + m_GestureFullPath);
+                    m_Gesture = new Gesture(m_GestureFullPath = dir_path + Path.DirectorySeparatorChar + m_GestureFullPath);
                 else
                     m_Gesture = new Gesture("NULL", new PointF[2]);
                 if (m_TrainingSetFullPath != "")
-                    m_TrainingSet = new GestureSet(dir_path + Path.DirectorySeparatorChar + m_TrainingSetFullPath);
+                    m_TrainingSet = new GestureSet(m_TrainingSetFullPath = dir_path + Path.DirectorySeparatorChar + m_TrainingSetFullPath);
                 else
                     m_TrainingSet = new GestureSet(m_Gesture, 0);
                 if (m_TestSetFullPath != "")
-                    m_TestSet = new GestureSet(dir_path + Path.DirectorySeparatorChar + m_TestSetFullPath);
+                    m_TestSet = new GestureSet(m_TestSetFullPath = dir_path + Path.DirectorySeparatorChar + m_TestSetFullPath);
                 else
                     m_TestSet = new GestureSet(m_Gesture, 0);
                 // Without a neural_network element the previous network, if any, is kept.
                 if (m_NeuralNetworkFullPath != "")
-                    m_NeuralNetwork = new NeuralNetwork(dir_path + Path.DirectorySeparatorChar + m_NeuralNetworkFullPath);
+                    m_NeuralNetwork = new NeuralNetwork(m_NeuralNetworkFullPath = dir_path + Path.DirectorySeparatorChar + m_NeuralNetworkFullPath);
                 return true;
             }
             catch (Exception e)
@@ -349,8 +349,7 @@ namespace GestureRecognizer
 
         /// <summary>
         /// Deletes the main file and every part whose path is known, then the gesture's folder if
-        /// nothing is left in it. After Load the part paths are relative, so they are resolved
-        /// against the working directory.
+        /// nothing is left in it.
         /// </summary>
         public bool Remove()
         {

@@ -26,7 +26,7 @@ namespace GestureRecognizer
     /// </summary>
     public class NeuralNetworkSettingsForm : Form
     {
-        private const string DEFAULT_NET_NAME = "DefaultNet.xml";
+        public const string DEFAULT_NET_NAME = "DefaultNet.xml";
 
         private IContainer components;
 

@@ -220,10 +220,9 @@ namespace MouseGestures
 		/// <returns>The maximum delta in x direction</returns>
 		private float GetMaxDeltaX(Gesture gesture)
 		{
-			// This seed is signed, while the loop compares absolute values. The loop starts at 2,
-			// so the pair (1,2) is never examined; with exactly 2 points only the seed is used.
-			float max_x = gesture[0].X - gesture[1].X;
-			for(int i = 2; i < gesture.Points - 1; i++)
+			// Every pair of neighbouring points is compared by its absolute delta.
+			float max_x = 0;
+			for(int i = 0; i < gesture.Points - 1; i++)
 			{
 				float delta_x = gesture[i].X - gesture[i+1].X;
 				delta_x = delta_x > 0 ? delta_x : -delta_x;
@@ -241,8 +240,8 @@ namespace MouseGestures
 		/// <returns>The maximum delta in y direction</returns>
 		private float GetMaxDeltaY(Gesture gesture)
 		{
-			float max_y = gesture[0].Y - gesture[1].Y;
-			for(int i = 2; i < gesture.Points - 1; i++)
+			float max_y = 0;
+			for(int i = 0; i < gesture.Points - 1; i++)
 			{
 				float delta_y = gesture[i].Y - gesture[i+1].Y;
 				delta_y = delta_y > 0 ? delta_y : -delta_y;
