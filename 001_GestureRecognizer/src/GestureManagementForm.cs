@@ -66,11 +66,12 @@ namespace GestureRecognizer
 		}
 		private void CreateTrainingSetButton_Click(object sender, System.EventArgs e)
 		{
-            // A selection is required because OnClosing looks the gesture up by SelectedItem.
+            // A selection is required because OnClosing looks the gesture up by SelectedItem. The
+            // set is chosen first, since Mono runs OnClosing as soon as DialogResult is set.
             if (KnownGesturesList.SelectedIndex != -1)
             {
-                DialogResult = DialogResult.Yes;
                 m_GestureSet = m_MainForm.GesturesData[(string)KnownGesturesList.SelectedItem].TrainingSet;
+                DialogResult = DialogResult.Yes;
                 Close();
             }
 		}
@@ -78,8 +79,8 @@ namespace GestureRecognizer
         {
             if (KnownGesturesList.SelectedIndex != -1)
             {
-                DialogResult = DialogResult.Yes;
                 m_GestureSet = m_MainForm.GesturesData[(string)KnownGesturesList.SelectedItem].TestSet;
+                DialogResult = DialogResult.Yes;
                 Close();
             }
         }

@@ -146,7 +146,8 @@ namespace MouseGestures.Utilities
 			idx[0] = 0;
 			
 			// Mirror of GetGreatestThree with the comparisons reversed; the unfilled slots also
-			// stay at 0.
+			// stay at 0. The third slot also takes a later value while it still repeats the
+			// first, which the second branch leaves there when values[1] is not less than values[0].
 			if(values.Length > 1)
 			{
 			int swap1, swap2;
@@ -166,7 +167,7 @@ namespace MouseGestures.Utilities
 					idx[1] = i;
 					idx[2] = swap1;
 				}
-				else if (values[i] < values[idx[2]] || idx[1] == idx[2])
+				else if (values[i] < values[idx[2]] || idx[1] == idx[2] || idx[0] == idx[2])
 				{
 					idx[2] = i;
 				}
