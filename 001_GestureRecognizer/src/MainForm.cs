@@ -449,7 +449,7 @@ namespace GestureRecognizer
         protected override void OnTrainingStarted()
         {
             this.MainMenu.Enabled = false;
-            this.ShowInfos(new string[0], MessageType.Normal);
+            this.OnClear();
             this.Worker.RunWorkerAsync(new NeuralNetworkSettingsForm(DataFolder));
         }
 
