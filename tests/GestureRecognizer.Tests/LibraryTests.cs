@@ -131,11 +131,13 @@ public class LibraryTests
     }
 
     [Fact]
-    public void LeastThreeListsTheNearestInOrder()
+    public void LeastAndGreatestThreeListTheirIndexesInOrder()
     {
         Assert.Equal(new[] { 0, 1, 2 }, Mathematics.GetLeastThree(new double[] { 1, 2, 3, 4 }));
         Assert.Equal(new[] { 3, 1, 2 }, Mathematics.GetLeastThree(new double[] { 5, 2, 3, 1 }));
         Assert.Equal(new[] { 1, 0 }, new List<int>(Mathematics.GetLeastThree(new double[] { 2, 1 })).GetRange(0, 2));
+        Assert.Equal(new[] { 0, 1, 2 }, Mathematics.GetGreatestThree(new double[] { 5, 4, 3 }));
+        Assert.Equal(new[] { 0, 1, 3 }, Mathematics.GetGreatestThree(new double[] { 5, 4, 1, 2 }));
     }
 
     private class Tolerance : IEqualityComparer<double>

@@ -107,8 +107,10 @@ namespace MouseGestures.Utilities
 		//--------------------------------------------------------
 		public static int[] GetGreatestThree(double[] values)
 		{
-			// Slots 1 and 2 also start at index 0, so the "idx[0] == idx[1]" and "idx[1] ==
-			// idx[2]" tests let the first later values fill them even when they are not larger.
+			// Slots 1 and 2 also start at index 0, so the "idx[0] == idx[1]", "idx[1] == idx[2]"
+			// and "idx[0] == idx[2]" tests let the first later values fill them even when they are
+			// not larger; the last also replaces the first's index that the second branch leaves
+			// in slot 2 when values[1] is not greater than values[0].
 			int[] idx = new int[3];
 			idx[0] = 0;
 			
@@ -130,7 +132,7 @@ namespace MouseGestures.Utilities
 					idx[1] = i;
 					idx[2] = swap1;
 				}
-				else if (values[i] > values[idx[2]] || idx[1] == idx[2])
+				else if (values[i] > values[idx[2]] || idx[1] == idx[2] || idx[0] == idx[2])
 				{
 					idx[2] = i;
 				}
