@@ -93,10 +93,12 @@ namespace NeuralNetworks
 		{
 			try
 			{
-				XmlTextReader reader = new XmlTextReader(full_path);
-				reader.XmlResolver = null;
-				this.Deserialize(reader);
-				reader.Close();
+				using (XmlTextReader reader = new XmlTextReader(full_path))
+				{
+					reader.XmlResolver = null;
+					this.Deserialize(reader);
+					reader.Close();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -319,7 +321,7 @@ namespace NeuralNetworks
 							{
 								// A layer element without neurons or function throws here and
 								// falls back to the default layer: one neuron, one synapse, zero
-								// bias, linear function.
+								// bias, linear function; the error still reaches the caller.
 								this.Initialize(neurons, function);
 								return;
 							}
@@ -332,6 +334,7 @@ namespace NeuralNetworks
 				Console.WriteLine("Exception caught while deserializing neural net data.\n\tSource: " + ex.Source + "\n\tMessage: " + ex.Message);
 				// Initialize default
 				this.Initialize(1, 1, new double[1], new ActivationFunctions.LinearFunction());
+				throw;
 			}
 		} // Deserialize
 		/// <summary>
@@ -342,12 +345,15 @@ namespace NeuralNetworks
 		{
 			try
 			{
-				XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8);
-				writer.Formatting = Formatting.Indented;
-				writer.WriteStartDocument();
-				this.Serialize(writer);
-				writer.WriteEndDocument();
-				writer.Close();
+				// The writer is closed even when a write fails.
+				using (XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8))
+				{
+					writer.Formatting = Formatting.Indented;
+					writer.WriteStartDocument();
+					this.Serialize(writer);
+					writer.WriteEndDocument();
+					writer.Close();
+				}
 				return true;
 			}
 			catch (Exception ex)
@@ -364,10 +370,12 @@ namespace NeuralNetworks
 		{
 			try
 			{
-				XmlTextReader reader = new XmlTextReader(full_path);
-				reader.XmlResolver = null;
-				this.Deserialize(reader);
-				reader.Close();
+				using (XmlTextReader reader = new XmlTextReader(full_path))
+				{
+					reader.XmlResolver = null;
+					this.Deserialize(reader);
+					reader.Close();
+				}
 				return true;
 			}
 			catch (Exception ex)

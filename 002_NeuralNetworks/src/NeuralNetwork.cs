@@ -82,12 +82,14 @@ namespace NeuralNetworks
 			{
 				// Any failure here, including a missing file, is only written to the console, so
 				// the constructed network may have no layers at all.
-				XmlTextReader reader = new XmlTextReader(full_path);
-				// A null resolver stops the reader from fetching external DTDs or entities named
-				// in the file.
-				reader.XmlResolver = null;
-				this.Deserialize(reader);
-				reader.Close();
+				using (XmlTextReader reader = new XmlTextReader(full_path))
+				{
+					// A null resolver stops the reader from fetching external DTDs or entities
+					// named in the file.
+					reader.XmlResolver = null;
+					this.Deserialize(reader);
+					reader.Close();
+				}
 			}
 			catch (Exception ex)
 			{
@@ -100,7 +102,7 @@ namespace NeuralNetworks
 		public NeuralNetwork(XmlReader reader)
 		{
 			// Deserialize falls back to a default two-layer linear network if the data cannot be
-			// read, so this constructor does not throw on bad XML.
+			// read, and throws.
 			this.Deserialize(reader);
 		} // NeuralNetwork
 		/// <summary>
@@ -202,9 +204,8 @@ namespace NeuralNetworks
 		/// <returns>Informations about this neural net</returns>
 		public override string ToString()
 		{
-			// The first layer is read before the null check below, so the "NULL" branch is never
-			// reached; a network without layers throws here.
-			string ret = "Neural net (Inputs: " + this.m_Layers[0].NeuronsSynapses + ")\n------------------------\n";
+			// A network without layers shows 0 inputs and "NULL".
+			string ret = "Neural net (Inputs: " + (this.m_Layers != null ? this.m_Layers[0].NeuronsSynapses : 0) + ")\n------------------------\n";
 			if (this.m_Layers != null)
 			{
 				for (int i = 0; i < this.m_Layers.Length; i++)
@@ -225,7 +226,7 @@ namespace NeuralNetworks
 		/// <returns>A complete detailed overview of this neural net</returns>
 		public string ToCompleteString()
 		{
-			string ret = "Neural net (Inputs: " + this.m_Layers[0].NeuronsSynapses + ")\n------------------------\n";
+			string ret = "Neural net (Inputs: " + (this.m_Layers != null ? this.m_Layers[0].NeuronsSynapses : 0) + ")\n------------------------\n";
 			if (this.m_Layers != null)
 			{
 				for (int i = 0; i < this.m_Layers.Length; i++)
@@ -328,8 +329,9 @@ namespace NeuralNetworks
 			catch (Exception ex)
 			{
 				Console.WriteLine("Exception caught while deserializing neural net data.\n\tSource: " + ex.Source + "\n\tMessage: " + ex.Message);
-				// Defaults
+				// Defaults, and the error goes on to the caller
 				this.Initialize(2, new int[] {2, 1}, new double[][] { new double[] {0, 0}, new double[] {0} }, new IActivationFunction[] { new ActivationFunctions.LinearFunction(), new ActivationFunctions.LinearFunction() });
+				throw;
 			}
 		} // Deserialize
 		/// <summary>
@@ -340,14 +342,15 @@ namespace NeuralNetworks
 		{
 			try
 			{
-				// If a write fails, the writer is not closed, so the file handle stays open until
-				// the writer is finalized.
-				XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8);
-				writer.Formatting = Formatting.Indented;
-				writer.WriteStartDocument();
-				this.Serialize(writer);
-				writer.WriteEndDocument();
-				writer.Close();
+				// The writer is closed even when a write fails.
+				using (XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8))
+				{
+					writer.Formatting = Formatting.Indented;
+					writer.WriteStartDocument();
+					this.Serialize(writer);
+					writer.WriteEndDocument();
+					writer.Close();
+				}
 				return true;
 			}
 			catch (Exception ex)
@@ -364,13 +367,14 @@ namespace NeuralNetworks
 		{
 			try
 			{
-				XmlTextReader reader = new XmlTextReader(full_path);
-				reader.XmlResolver = null;
-				// Deserialize catches its own errors and falls back to defaults, so true is
-				// returned even for unreadable network data; false only comes from opening or
-				// closing the file.
-				this.Deserialize(reader);
-				reader.Close();
+				using (XmlTextReader reader = new XmlTextReader(full_path))
+				{
+					reader.XmlResolver = null;
+					// Deserialize falls back to defaults on unreadable network data and throws, so
+					// false is returned for it.
+					this.Deserialize(reader);
+					reader.Close();
+				}
 				return true;
 			}
 			catch (Exception ex)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Text;
 using NeuralNetworks.ActivationFunctions;
@@ -122,14 +123,16 @@ namespace NeuralNetworks
             {
                 // Any exception is only written to the console, so the neuron can be left with
                 // unset fields.
-                XmlTextReader reader = new XmlTextReader( full_path );
-                // DTDs are rejected, so a file that declares one fails to load.
-                reader.DtdProcessing = DtdProcessing.Prohibit;
+                using ( XmlTextReader reader = new XmlTextReader( full_path ) )
+                {
+                    // DTDs are rejected, so a file that declares one fails to load.
+                    reader.DtdProcessing = DtdProcessing.Prohibit;
 
-                // Deserialize catches its own errors and falls back to a default neuron.
-                Deserialize( reader, null );
+                    // Deserialize falls back to a default neuron when it fails, and throws.
+                    Deserialize( reader, null );
 
-                reader.Close( );
+                    reader.Close( );
+                }
             }
             catch ( Exception e )
             {
@@ -442,7 +445,8 @@ namespace NeuralNetworks
             // "inputs" becomes Synapses on load, and "weights" is the count that Deserialize uses
             // to size its array.
             writer.WriteAttributeString( "inputs", m_Synapses.ToString( ) );
-            writer.WriteAttributeString( "bias", m_Bias.ToString( ) );
+            // Numbers are written in the invariant culture, which Deserialize also reads.
+            writer.WriteAttributeString( "bias", m_Bias.ToString( CultureInfo.InvariantCulture ) );
             writer.WriteAttributeString( "weights", m_Weights.Length.ToString( ) );
 
             if ( IOProgress != null )
@@ -469,7 +473,7 @@ namespace NeuralNetworks
             {
                 writer.WriteStartElement( "weight" );
 
-                writer.WriteAttributeString( "value", m_Weights[i].ToString( ) );
+                writer.WriteAttributeString( "value", m_Weights[i].ToString( CultureInfo.InvariantCulture ) );
                 // The bias weight is marked, but Deserialize ignores the mark and relies on
                 // element order alone.
                 if ( i == m_Synapses )
@@ -537,7 +541,7 @@ namespace NeuralNetworks
                             if ( reader.Name == "neuron" )
                             {
                                 synapses = int.Parse( reader["inputs"] );
-                                bias = double.Parse( reader["bias"] );
+                                bias = double.Parse( reader["bias"], CultureInfo.InvariantCulture );
                                 // The array is sized from the attribute. More "weight" elements
                                 // than this count overflow the array and end in the catch.
                                 weights = new double[int.Parse( reader["weights"] )];
@@ -549,7 +553,7 @@ namespace NeuralNetworks
                             {
                                 // A "weight" element that comes before "neuron" finds weights null
                                 // and throws, which is handled by the catch.
-                                weights[weights_counter] = double.Parse( reader["value"] );
+                                weights[weights_counter] = double.Parse( reader["value"], CultureInfo.InvariantCulture );
                                 weights_counter++;
 
                                 if ( IOProgress != null )
@@ -600,8 +604,10 @@ namespace NeuralNetworks
                 System.Console.WriteLine( "Exception caught while deserializing neuron data.\n" +
                     "\tSource: " + e.Source + "\n\tMessage: " + e.Message );
 
-                // if something faileed, just create neuron with 1 input, no bias, and linear activation function
+                // if something faileed, just create neuron with 1 input, no bias, and linear activation function,
+                // and let the caller know
                 Initialize( 1, 0, ( function != null ) ? function : new LinearFunction( ) );
+                throw;
             }
         }
 
@@ -618,20 +624,22 @@ namespace NeuralNetworks
         {
             try
             {
-                // An existing file at full_path is overwritten.
-                XmlTextWriter writer = new XmlTextWriter( full_path, Encoding.UTF8 );
+                // An existing file at full_path is overwritten; the writer is closed even when a
+                // write fails.
+                using ( XmlTextWriter writer = new XmlTextWriter( full_path, Encoding.UTF8 ) )
+                {
+                    writer.Formatting = Formatting.Indented;
+                    // write document
+                    writer.WriteStartDocument( );
 
-                writer.Formatting = Formatting.Indented;
-                // write document
-                writer.WriteStartDocument( );
+                    // serialize
+                    this.Serialize( writer, true );
 
-                // serialize
-                this.Serialize( writer, true );
-
-                // write end of document
-                writer.WriteEndDocument( );
-                // close
-                writer.Close( );
+                    // write end of document
+                    writer.WriteEndDocument( );
+                    // close
+                    writer.Close( );
+                }
                 // True only when writing and closing both completed without an exception.
                 return true;
             }
@@ -657,17 +665,19 @@ namespace NeuralNetworks
         {
             try
             {
-                XmlTextReader reader = new XmlTextReader( full_path );
-                // DTDs are rejected, so a file that declares one fails to load.
-                reader.DtdProcessing = DtdProcessing.Prohibit;
+                using ( XmlTextReader reader = new XmlTextReader( full_path ) )
+                {
+                    // DTDs are rejected, so a file that declares one fails to load.
+                    reader.DtdProcessing = DtdProcessing.Prohibit;
 
-                // deserialze
-                this.Deserialize( reader, null );
+                    // deserialze
+                    this.Deserialize( reader, null );
 
-                // close
-                reader.Close( );
-                // Returns true even when Deserialize fell back to a default neuron, because
-                // Deserialize swallows its own errors.
+                    // close
+                    reader.Close( );
+                }
+                // When Deserialize fails it falls back to a default neuron and throws, so false is
+                // returned below.
                 return true;
             }
             catch ( Exception e )

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Threading;
+using System.Xml;
 using MouseGestures;
 using MouseGestures.Utilities;
 using NeuralNetworks;
@@ -46,26 +49,46 @@ public class LibraryTests
     [Fact]
     public void SavedNetworkLoadsWithItsLayersAndAnswers()
     {
-        NeuralNetwork net = CreateNetwork(new BipolarSigmoidFunction(2), new HyperbolicTangentFunction(0.5));
-        string path = Path.GetTempFileName();
-        try
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        foreach (NeuralNetwork net in new[] {
+            CreateNetwork(new BipolarSigmoidFunction(2), new HyperbolicTangentFunction(0.5)),
+            CreateNetwork(new SigmoidFunction(0.5), new LinearFunction(1.5)) })
         {
-            Assert.True(net.Save(path));
-            NeuralNetwork loaded = new NeuralNetwork(path);
-
-            Assert.Equal(2, loaded.Layers);
-            Assert.Equal(2, loaded.Inputs);
-            Assert.Equal(new BipolarSigmoidFunction(2), loaded[0].Function);
-            Assert.Equal(new HyperbolicTangentFunction(0.5), loaded[1].Function);
-            foreach (double[] input in Inputs)
+            string path = Path.GetTempFileName();
+            try
             {
-                Assert.Equal(net.Compute(input)[0], loaded.Compute(input)[0], 12);
+                // Saved where the decimal separator is a comma, loaded where it is a point.
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.True(net.Save(path));
+                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+                NeuralNetwork loaded = new NeuralNetwork(path);
+
+                Assert.Equal(2, loaded.Layers);
+                Assert.Equal(2, loaded.Inputs);
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.Equal(net[i].Function, loaded[i].Function);
+                    Assert.Equal(net[i].Function.GetHashCode(), loaded[i].Function.GetHashCode());
+                }
+                foreach (double[] input in Inputs)
+                {
+                    Assert.Equal(net.Compute(input)[0], loaded.Compute(input)[0], 12);
+                }
+
+                // A neuron with more weights than its count says fails the whole load.
+                File.WriteAllText(path, File.ReadAllText(path).Replace("weights=\"3\"", "weights=\"2\""));
+                Assert.False(loaded.Load(path));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
             }
         }
-        finally
-        {
-            File.Delete(path);
-        }
+
+        NeuralNetwork unbuilt = new NeuralNetwork(XmlReader.Create(new StringReader("<neural_net/>")));
+        Assert.Contains("NULL", unbuilt.ToString());
+        Assert.Contains("NULL", unbuilt.ToCompleteString());
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace NeuralNetworks.ActivationFunctions
@@ -51,9 +52,7 @@ namespace NeuralNetworks.ActivationFunctions
             }
             set
             {
-                // Only negative values are rejected, so zero is accepted and makes Compute return
-                // 0 for every input.
-                if ( value < 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
+                if ( value <= 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
 
                 m_Alpha = value;
             }
@@ -74,8 +73,8 @@ namespace NeuralNetworks.ActivationFunctions
         ///
         public BipolarSigmoidFunction( double alpha )
         {
-            // Same check as the Alpha setter; zero passes here too.
-            if ( alpha < 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
+            // Same check as the Alpha setter.
+            if ( alpha <= 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
 
             m_Alpha = alpha;
         }
@@ -184,7 +183,7 @@ namespace NeuralNetworks.ActivationFunctions
         ///
         public override int GetHashCode( )
         {
-            return base.GetHashCode( ) * m_Alpha.GetHashCode( );
+            return m_Alpha.GetHashCode( );
         }
 
         /// <summary>
@@ -197,10 +196,9 @@ namespace NeuralNetworks.ActivationFunctions
         {
             writer.WriteStartElement( "parameters" );
 
-            // Alpha is written with the current culture's number format. DeserializeParameters
-            // parses with the current culture too, so saving and loading must run under the same
-            // culture.
-            writer.WriteAttributeString( "alpha", m_Alpha.ToString( ) );
+            // Alpha is written in the invariant culture, which DeserializeParameters also reads, so
+            // a file loads under any culture.
+            writer.WriteAttributeString( "alpha", m_Alpha.ToString( CultureInfo.InvariantCulture ) );
 
             writer.WriteEndElement( );
         }
@@ -227,7 +225,7 @@ namespace NeuralNetworks.ActivationFunctions
                             {
                                 // A missing "alpha" attribute passes null to double.Parse, which
                                 // throws and lands in the catch below.
-                                m_Alpha = double.Parse( reader["alpha"] );
+                                m_Alpha = double.Parse( reader["alpha"], CultureInfo.InvariantCulture );
                                 return;
                             }
                             break;
@@ -237,9 +235,10 @@ namespace NeuralNetworks.ActivationFunctions
             catch ( Exception e )
             {
                 System.Console.WriteLine( "Exception caught while loading activation function data.\n\tSource: " + e.Source + "\n\tMessage: " + e.Message );
-                // On any failure alpha falls back to 1 and the exception is not rethrown, so
-                // callers cannot tell that loading failed.
+                // On any failure alpha falls back to 1 and the exception goes on to the caller,
+                // so loading fails.
                 m_Alpha = 1;
+                throw;
             }
         }
     }

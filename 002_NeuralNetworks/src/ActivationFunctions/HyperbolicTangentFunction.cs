@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace NeuralNetworks.ActivationFunctions
@@ -94,9 +95,7 @@ namespace NeuralNetworks.ActivationFunctions
 		/// <returns>A value representing the hash code of this hyperbolic tangent function</returns>
 		public override int GetHashCode()
 		{
-			// This hash includes the reference-based base hash, so equal functions do not share a
-			// hash code.
-			return base.GetHashCode() * this.m_Alpha.GetHashCode();
+			return this.m_Alpha.GetHashCode();
 		} // GetHashCode
 
 		/// <summary>
@@ -106,7 +105,7 @@ namespace NeuralNetworks.ActivationFunctions
 		public void SerializeParameters(XmlWriter writer)
 		{
 			writer.WriteStartElement("parameters");
-			writer.WriteAttributeString("alpha", this.m_Alpha.ToString());
+			writer.WriteAttributeString("alpha", this.m_Alpha.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 		} // Save
 		/// <summary>
@@ -124,9 +123,9 @@ namespace NeuralNetworks.ActivationFunctions
 						case XmlNodeType.Element:
 							if (reader.Name == "parameters")
 							{
-								// Alpha is parsed with the current culture, the same as when it is
+								// Alpha is parsed in the invariant culture, the same as when it is
 								// written.
-								this.m_Alpha = double.Parse(reader["alpha"]);
+								this.m_Alpha = double.Parse(reader["alpha"], CultureInfo.InvariantCulture);
 								return;
 							}
 							break;
@@ -136,8 +135,9 @@ namespace NeuralNetworks.ActivationFunctions
 			catch (Exception ex)
 			{
 				Console.WriteLine("Exception caught while loading activation function data.\n\tSource: " + ex.Source + "\n\tMessage: " + ex.Message);
-				// Any read error resets alpha to 1 and is only logged.
+				// Any read error resets alpha to 1 and goes on to the caller.
 				this.m_Alpha = 1;
+				throw;
 			}
 		} // Load
 	} // HyperbolicTangentFunction

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace NeuralNetworks.ActivationFunctions
@@ -91,9 +92,7 @@ namespace NeuralNetworks.ActivationFunctions
 		/// <returns>A value representing the hash code of this linear function</returns>
 		public override int GetHashCode()
 		{
-			// Two equal functions give different hash codes, because the hash mixes in the
-			// reference-based base hash.
-			return base.GetHashCode() * this.m_Alpha.GetHashCode();
+			return this.m_Alpha.GetHashCode();
 		} // GetHashCode
 
 		/// <summary>
@@ -103,9 +102,9 @@ namespace NeuralNetworks.ActivationFunctions
 		public void SerializeParameters(XmlWriter writer)
 		{
 			writer.WriteStartElement("parameters");
-			// Alpha is written with the current culture's format, and double.Parse reads it back
-			// the same way, so files written under one culture may fail to load under another.
-			writer.WriteAttributeString("alpha", this.m_Alpha.ToString());
+			// Alpha is written in the invariant culture, and double.Parse reads it back the same
+			// way, so a file loads under any culture.
+			writer.WriteAttributeString("alpha", this.m_Alpha.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
 		} // Serialize
 		/// <summary>
@@ -125,7 +124,7 @@ namespace NeuralNetworks.ActivationFunctions
 						case XmlNodeType.Element:
 							if (reader.Name == "parameters")
 							{
-								this.m_Alpha = double.Parse(reader["alpha"]);
+								this.m_Alpha = double.Parse(reader["alpha"], CultureInfo.InvariantCulture);
 								return;
 							}
 							break;
@@ -135,8 +134,9 @@ namespace NeuralNetworks.ActivationFunctions
 			catch (Exception ex)
 			{
 				Console.WriteLine("Exception caught while loading activation function data.\n\tSource: " + ex.Source + "\n\tMessage: " + ex.Message);
-				// A missing or unparsable alpha resets the slope to 1 instead of failing the load.
+				// A missing or unparsable alpha resets the slope to 1 and fails the load.
 				this.m_Alpha = 1;
+				throw;
 			}
 		} // Deserialize
 	} // LinearFunction

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace NeuralNetworks.ActivationFunctions
@@ -42,9 +43,7 @@ namespace NeuralNetworks.ActivationFunctions
             }
             set
             {
-                // Only negative values are rejected, so zero is accepted and makes Compute return
-                // 0.5 for every input.
-                if ( value < 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
+                if ( value <= 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
 
                 m_Alpha = value;
             }
@@ -65,8 +64,8 @@ namespace NeuralNetworks.ActivationFunctions
         ///
         public SigmoidFunction( double alpha )
         {
-            // Same check as the Alpha setter; zero passes here too.
-            if ( alpha < 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
+            // Same check as the Alpha setter.
+            if ( alpha <= 0 ) throw new ArgumentException( "Alpha value must be strictly positive", "alpha" );
 
             m_Alpha = alpha;
         }
@@ -174,7 +173,7 @@ namespace NeuralNetworks.ActivationFunctions
         ///
         public override int GetHashCode( )
         {
-            return base.GetHashCode( ) * m_Alpha.GetHashCode( );
+            return m_Alpha.GetHashCode( );
         }
 
         /// <summary>
@@ -187,9 +186,9 @@ namespace NeuralNetworks.ActivationFunctions
         {
             writer.WriteStartElement( "parameters" );
 
-            // Alpha is written with the current culture's number format, and loading parses it the
-            // same way, so both must run under the same culture.
-            writer.WriteAttributeString( "alpha", m_Alpha.ToString( ) );
+            // Alpha is written in the invariant culture, which loading also reads, so a file loads
+            // under any culture.
+            writer.WriteAttributeString( "alpha", m_Alpha.ToString( CultureInfo.InvariantCulture ) );
 
             writer.WriteEndElement( );
         }
@@ -216,7 +215,7 @@ namespace NeuralNetworks.ActivationFunctions
                             {
                                 // A missing "alpha" attribute makes double.Parse throw, which is
                                 // handled by the catch below.
-                                m_Alpha = double.Parse( reader["alpha"] );
+                                m_Alpha = double.Parse( reader["alpha"], CultureInfo.InvariantCulture );
                                 return;
                             }
                             break;
@@ -227,9 +226,10 @@ namespace NeuralNetworks.ActivationFunctions
             {
                 System.Console.WriteLine( "Exception caught while loading activation function data.\n" +
                     "\tSource: " + e.Source + "\n\tMessage: " + e.Message );
-                // On failure alpha falls back to 1 and the exception is not rethrown, so callers
-                // cannot tell that loading failed.
+                // On failure alpha falls back to 1 and the exception goes on to the caller, so
+                // loading fails.
                 m_Alpha = 1;
+                throw;
             }
         }
     }
