@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 
 using System.Common;
@@ -175,17 +176,17 @@ namespace MouseGestures
 		{
 			writer.WriteStartElement("gesture");
 			writer.WriteAttributeString("name", m_Name);
-			// The number is written with the current culture's format, and Deserialize parses it
-			// the same way, so files may not load under a different culture.
-			writer.WriteAttributeString("threshold", m_Threshold.ToString());
+			// Numbers are written in the invariant culture, which Deserialize also reads, so a file
+			// loads under any culture.
+			writer.WriteAttributeString("threshold", m_Threshold.ToString(CultureInfo.InvariantCulture));
 			writer.WriteAttributeString("points", m_Points.Length.ToString());
 			if(IOProgress != null) IOProgress("Gesture main data saved...");
 			for(int i = 0; i < m_Points.Length; i++)
 			{
 				if(IOProgress != null) IOProgress("Saving gesture point data (" + i.ToString() + "/" + m_Points.Length.ToString() + ")...");
 				writer.WriteStartElement("point");
-				writer.WriteAttributeString("x", m_Points[i].X.ToString());
-				writer.WriteAttributeString("y", m_Points[i].Y.ToString());
+				writer.WriteAttributeString("x", m_Points[i].X.ToString(CultureInfo.InvariantCulture));
+				writer.WriteAttributeString("y", m_Points[i].Y.ToString(CultureInfo.InvariantCulture));
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
@@ -208,7 +209,7 @@ namespace MouseGestures
 						if(reader.Name == "gesture")
 						{
 							m_Name = reader["name"];
-							m_Threshold = double.Parse(reader["threshold"]);
+							m_Threshold = double.Parse(reader["threshold"], CultureInfo.InvariantCulture);
 							// The array is sized from the "points" attribute; more point elements
 							// than this raise an exception, which is caught below.
 							m_Points = new PointF[int.Parse(reader["points"])];
@@ -217,7 +218,7 @@ namespace MouseGestures
 						else if(reader.Name == "point")
 						{
 							if(IOProgress != null) IOProgress("Gesture point loaded (" + (i+1).ToString() + "/" + m_Points.Length.ToString() + ")...");
-							m_Points[i] = new PointF(float.Parse(reader["x"]), float.Parse(reader["y"]));
+							m_Points[i] = new PointF(float.Parse(reader["x"], CultureInfo.InvariantCulture), float.Parse(reader["y"], CultureInfo.InvariantCulture));
 							i++;
 						}
 						break;
@@ -233,9 +234,10 @@ namespace MouseGestures
 								"\n\tSource: " + e.Source +
 								"\n\tMessage: " + e.Message);
 				
-				// Default values
+				// Default values, and the error goes on to the caller, so Load reports it
 				m_Points = new PointF[2];
 				m_Name = "NULL";
+				throw;
 			}
 		}
 
@@ -248,12 +250,15 @@ namespace MouseGestures
 		{
 			try
 			{
-				XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8);
-				writer.Formatting = Formatting.Indented;
-				writer.WriteStartDocument();
-				Serialize(writer);
-				writer.WriteEndDocument();
-				writer.Close();
+				// The writer is closed even when a write fails.
+				using(XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8))
+				{
+					writer.Formatting = Formatting.Indented;
+					writer.WriteStartDocument();
+					Serialize(writer);
+					writer.WriteEndDocument();
+					writer.Close();
+				}
 				return true;
 			}
 			catch(Exception e)
@@ -274,10 +279,12 @@ namespace MouseGestures
 		{
 			try
 			{
-				XmlTextReader reader = new XmlTextReader(full_path);
-				reader.XmlResolver = null;
-				Deserialize(reader);
-				reader.Close();
+				using(XmlTextReader reader = new XmlTextReader(full_path))
+				{
+					reader.XmlResolver = null;
+					Deserialize(reader);
+					reader.Close();
+				}
 				return true;
 			}
 			catch(Exception e)

@@ -274,19 +274,19 @@ namespace MouseGestures
 		/// <returns>True if equal, false otherwise</returns>
 		public override bool Equals(object obj)
 		{
-			// The comparison ignores order: each gesture must match some gesture in the other set.
-			// Duplicates are not counted, so {A,A} equals {A,B} when the other set is {A,B}, but
-			// only in one direction.
+			// The comparison ignores order: each gesture must match a gesture in the other set
+			// that no earlier one matched, so duplicates count and {A,A} does not equal {A,B}.
 			if(obj == this) return true;
 			GestureSet other_gesture_set = obj as GestureSet;
 			if(other_gesture_set == null) return false;
 			if(other_gesture_set.m_Gestures.Length != m_Gestures.Length) return false;
+			bool[] matched = new bool[m_Gestures.Length];
 			for(int i = 0; i < m_Gestures.Length; i++)
 			{
 				bool available = false;
 				for(int j = 0; j < other_gesture_set.m_Gestures.Length && !available; j++)
 				{
-					if(m_Gestures[i].Equals(other_gesture_set.m_Gestures[j])) available = true;
+					if(!matched[j] && m_Gestures[i].Equals(other_gesture_set.m_Gestures[j])) available = matched[j] = true;
 				}
 				if(!available) return false;
 			}
@@ -363,8 +363,8 @@ namespace MouseGestures
 			}
 			catch(Exception e)
 			{
-				// On any parse error the set is reset to empty with the name "NULL" instead of the
-				// error being thrown.
+				// On any parse error the set is reset to empty with the name "NULL", and the error
+				// goes on to the caller, so Load reports it.
 				Console.WriteLine("Exception caught while deserializing gesture set data." +
 								"\n\tSource: " + e.Source +
 								"\n\tMessage: " + e.Message);
@@ -372,6 +372,7 @@ namespace MouseGestures
 				// Default values
 				m_Gestures = new Gesture[0];
 				m_Name = "NULL";
+				throw;
 			}
 		}
 
@@ -384,12 +385,15 @@ namespace MouseGestures
 		{
 			try
 			{
-				XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8);
-				writer.Formatting = Formatting.Indented;
-				writer.WriteStartDocument();
-				Serialize(writer);
-				writer.WriteEndDocument();
-				writer.Close();
+				// The writer is closed even when a write fails.
+				using(XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8))
+				{
+					writer.Formatting = Formatting.Indented;
+					writer.WriteStartDocument();
+					Serialize(writer);
+					writer.WriteEndDocument();
+					writer.Close();
+				}
 				return true;
 			}
 			catch(Exception e)
@@ -410,11 +414,13 @@ namespace MouseGestures
 		{
 			try
 			{
-				XmlTextReader reader = new XmlTextReader(full_path);
-				// With the resolver null, external entities and DTD references are not fetched.
-				reader.XmlResolver = null;
-				Deserialize(reader);
-				reader.Close();
+				using(XmlTextReader reader = new XmlTextReader(full_path))
+				{
+					// With the resolver null, external entities and DTD references are not fetched.
+					reader.XmlResolver = null;
+					Deserialize(reader);
+					reader.Close();
+				}
 				return true;
 			}
 			catch(Exception e)
