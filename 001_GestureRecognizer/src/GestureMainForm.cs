@@ -53,7 +53,7 @@ namespace GestureRecognizer
             }
             set
             {
-                this.m_GridPen = new Pen(value, 1);
+                this.m_GridPen.Color = value;
                 this.Refresh();
             }
         }
@@ -98,7 +98,7 @@ namespace GestureRecognizer
             }
             set
             {
-                this.m_GesturePen = new Pen(value, 1);
+                this.m_GesturePen.Color = value;
                 this.Refresh();
             }
         }
@@ -113,8 +113,8 @@ namespace GestureRecognizer
             }
             set
             {
-                // This changes the existing pen in place, while GestureColor replaces the pen with
-                // a new one of width 1, so setting the color afterwards resets the thickness.
+                // This changes the existing pen in place, as GestureColor does, so each keeps the
+                // other's setting.
                 this.m_GesturePen.Width = (float)value;
                 this.Refresh();
             }
@@ -130,7 +130,7 @@ namespace GestureRecognizer
             }
             set
             {
-                this.m_PointsBrush = new SolidBrush(value);
+                this.m_PointsBrush.Color = value;
                 this.Refresh();
             }
         }
@@ -299,6 +299,12 @@ namespace GestureRecognizer
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                this.m_GesturePen.Dispose();
+                this.m_PointsBrush.Dispose();
+                this.m_GridPen.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -184,6 +184,7 @@ namespace GestureRecognizer
 				{
 					e.Cancel = true;
 				}
+				form.Dispose();
 				KnownGesturesList.SelectedIndex = -1;
 			}
 		}

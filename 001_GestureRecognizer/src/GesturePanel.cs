@@ -31,6 +31,7 @@ namespace GestureRecognizer
 			set
 			{
 				m_BaseColor = value;
+				m_BasePen.Color = value;
 				// BackColor combines the alpha from Transparency with the base colour, so both
 				// setters rebuild it.
 				this.BackColor = Color.FromArgb(m_Transparency, value);
@@ -59,9 +60,7 @@ namespace GestureRecognizer
 		public Color StandardColor
 		{
 			get { return m_Pen.Color; }
-			// A new Pen replaces the old one, so the set width of 1 is not kept and the old pen is
-			// not disposed.
-			set { m_Pen = new Pen(value);
+			set { m_Pen.Color = value;
 				  Invalidate(); }
 		}
 
@@ -168,7 +167,7 @@ namespace GestureRecognizer
             }
 
 			// Draw base color
-			e.Graphics.DrawRectangle(new Pen(m_BaseColor), 0, 0, this.Width - 1, this.Height - 1);
+			e.Graphics.DrawRectangle(m_BasePen, 0, 0, this.Width - 1, this.Height - 1);
 		}
 
 

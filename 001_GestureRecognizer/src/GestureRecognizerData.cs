@@ -52,22 +52,29 @@ namespace GestureRecognizer
         public GestureRecognizerData(string full_path)
 		{
             Load(full_path);
-            Initialize();
 		}
 
         /// <summary>
-        /// Reads only the path elements; the gesture itself is never built here, so Initialize
-        /// creates its empty sets around whatever m_Gesture holds.
+        /// Reads the path elements and builds each part from its path as it was written, since a
+        /// reader has no folder to resolve it against; Initialize gives each missing set an empty
+        /// one around the gesture.
         /// </summary>
         public GestureRecognizerData(XmlReader reader)
         {
             Deserialize(reader);
+            m_Gesture = (m_GestureFullPath != "") ? new Gesture(m_GestureFullPath) : new Gesture("NULL", new PointF[2]);
+            if (m_TrainingSetFullPath != "")
+                m_TrainingSet = new GestureSet(m_TrainingSetFullPath);
+            if (m_TestSetFullPath != "")
+                m_TestSet = new GestureSet(m_TestSetFullPath);
+            if (m_NeuralNetworkFullPath != "")
+                m_NeuralNetwork = new NeuralNetwork(m_NeuralNetworkFullPath);
             Initialize();
         }
 
         /// <summary>
         /// Gives each missing set an empty replacement and forwards GestureCreated from both sets,
-        /// whichever constructor ran.
+        /// after the reader constructor or each Load.
         /// </summary>
         private void Initialize()
         {
@@ -227,6 +234,7 @@ namespace GestureRecognizer
                 m_TrainingSet = new GestureSet(m_Gesture, 0);
                 m_TestSet = new GestureSet(m_Gesture, 0);
                 m_NeuralNetwork = null;
+                throw;
             }
         }
 
@@ -237,7 +245,7 @@ namespace GestureRecognizer
 
 		/// <summary>
 		/// Writes the main file first and then each part into a subfolder named after the gesture
-		/// beside it. The result is true if any part saved, not only when all did.
+		/// beside it. The result is true only when every part saved.
 		/// </summary>
 		public bool Save(string full_path)
 		{
@@ -250,14 +258,16 @@ namespace GestureRecognizer
                 string obj_path = m_Gesture.Name + Path.DirectorySeparatorChar;
                 string dir_path = Path.GetDirectoryName(full_path) + Path.DirectorySeparatorChar + obj_path;
 
-                XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8);
-                writer.Formatting = Formatting.Indented;
-                writer.WriteStartDocument();
+                using (XmlTextWriter writer = new XmlTextWriter(full_path, Encoding.UTF8))
+                {
+                    writer.Formatting = Formatting.Indented;
+                    writer.WriteStartDocument();
 
-                Serialize(obj_path, writer);
+                    Serialize(obj_path, writer);
 
-                writer.WriteEndDocument();
-                writer.Close();
+                    writer.WriteEndDocument();
+                    writer.Close();
+                }
 
                 // The folder is created after the main file is written, since only the part files
                 // go into it.
@@ -275,20 +285,19 @@ namespace GestureRecognizer
                 if (m_TrainingSet.Gestures > 0)
                 {
                     m_TrainingSetFullPath = obj_path + TRAINING_SET_SUFFIX;
-                    // The |= means one successful save is enough to report success.
-                    success |= m_TrainingSet.Save(m_TrainingSetFullPath);
+                    success &= m_TrainingSet.Save(m_TrainingSetFullPath);
                 }
 
                 if (m_TestSet.Gestures > 0)
                 {
                     m_TestSetFullPath = obj_path + TEST_SET_SUFFIX;
-                    success |= m_TestSet.Save(m_TestSetFullPath);
+                    success &= m_TestSet.Save(m_TestSetFullPath);
                 }
 
                 if (m_NeuralNetwork != null)
                 {
                     m_NeuralNetworkFullPath = obj_path + NEURAL_NETWORK_SUFFIX;
-                    success |= m_NeuralNetwork.Save(m_NeuralNetworkFullPath);
+                    success &= m_NeuralNetwork.Save(m_NeuralNetworkFullPath);
                 }
 
                 return success;
@@ -303,8 +312,8 @@ namespace GestureRecognizer
 
 		/// <summary>
 		/// Reads the relative paths, then builds each part from the main file's folder and keeps
-		/// the resolved paths for Remove; an absent element gives a placeholder gesture or empty
-		/// set.
+		/// the resolved paths for Remove; an absent element gives a placeholder gesture, an empty
+		/// set or no network.
 		/// </summary>
 		public bool Load(string full_path)
 		{
@@ -313,11 +322,13 @@ namespace GestureRecognizer
                 m_DataPath = full_path;
                 string dir_path = Path.GetDirectoryName(full_path);
 
-                XmlTextReader reader = new XmlTextReader(full_path);
-                // No resolver, so external entities and DTDs in the file are not fetched.
-                reader.XmlResolver = null;
-                Deserialize(reader);
-                reader.Close();
+                using (XmlTextReader reader = new XmlTextReader(full_path))
+                {
+                    // No resolver, so external entities and DTDs in the file are not fetched.
+                    reader.XmlResolver = null;
+                    Deserialize(reader);
+                    reader.Close();
+                }
 
                 if (m_GestureFullPath != "")
                     m_Gesture = new Gesture(m_GestureFullPath = dir_path + Path.DirectorySeparatorChar + m_GestureFullPath);
@@ -331,9 +342,11 @@ namespace GestureRecognizer
                     m_TestSet = new GestureSet(m_TestSetFullPath = dir_path + Path.DirectorySeparatorChar + m_TestSetFullPath);
                 else
                     m_TestSet = new GestureSet(m_Gesture, 0);
-                // Without a neural_network element the previous network, if any, is kept.
                 if (m_NeuralNetworkFullPath != "")
                     m_NeuralNetwork = new NeuralNetwork(m_NeuralNetworkFullPath = dir_path + Path.DirectorySeparatorChar + m_NeuralNetworkFullPath);
+                else
+                    m_NeuralNetwork = null;
+                Initialize();
                 return true;
             }
             catch (Exception e)
@@ -342,7 +355,9 @@ namespace GestureRecognizer
                     "\n\tSource: " + e.Source + "\n\tMessage: " + e.Message);
                 m_Gesture = new Gesture("NULL", new PointF[2]);
                 m_TrainingSet = new GestureSet(m_Gesture, 0);
+                m_TestSet = new GestureSet(m_Gesture, 0);
                 m_NeuralNetwork = null;
+                Initialize();
                 return false;
             }
 		}

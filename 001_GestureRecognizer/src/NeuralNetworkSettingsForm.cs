@@ -667,6 +667,7 @@ namespace GestureRecognizer
             NeuralNetworkPreviewForm previewForm = new NeuralNetworkPreviewForm(net);
 
             previewForm.ShowDialog();
+            previewForm.Dispose();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 using GestureRecognizer;
 using MouseGestures;
 using Xunit;
@@ -72,7 +73,18 @@ public class GestureTests : WindowTest
             Assert.Equal(3, window.GesturesData["Peak"].TrainingSet.Gestures);
             Assert.Equal(0, window.GesturesData["Peak"].TestSet.Gestures);
             Assert.Equal(new Gesture("Peak", TestWindow.Peak), window.GesturesData["Peak"].Gesture);
+
+            // The parts named in serialized data are read from their paths.
+            StringWriter text = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                window.GesturesData["Peak"].Serialize(Path.Combine("Gestures", "Peak") + Path.DirectorySeparatorChar, writer);
+            }
+            GestureRecognizerData read = new GestureRecognizerData(XmlReader.Create(new StringReader(text.ToString())));
+            Assert.Equal("Peak", read.Name);
+            Assert.Equal(3, read.TrainingSet.Gestures);
         }
+        Assert.False(new Gesture("Peak", TestWindow.Peak).Load(Path.Combine("Gestures", "Missing.xml")));
     }
 
     [Fact]
