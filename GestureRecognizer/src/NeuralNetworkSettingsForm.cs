@@ -523,69 +523,69 @@ namespace GestureRecognizer
         }
         private void LayersNumericUpDown_ValueChanged(object sender, EventArgs e)
         {
-            // The names are misleading: these arrays hold the new size, taken from the spinner,
-            // and the current arrays are copied into them.
-            int[] oldLayers = new int[(int)this.LayersNumericUpDown.Value];
-            IActivationFunction[] oldFunctions = new IActivationFunction[oldLayers.Length];
-            double[][] oldBiases = new double[oldLayers.Length][];
+            // These arrays take the new size from the spinner, and the current arrays are copied
+            // into them.
+            int[] newLayers = new int[(int)this.LayersNumericUpDown.Value];
+            IActivationFunction[] newFunctions = new IActivationFunction[newLayers.Length];
+            double[][] newBiases = new double[newLayers.Length][];
 
-            if (oldLayers.Length >= m_Layers.Length) 
+            if (newLayers.Length >= m_Layers.Length) 
             {
-                m_Layers.CopyTo(oldLayers, 0);
+                m_Layers.CopyTo(newLayers, 0);
 
-                int diff = oldLayers.Length - m_Layers.Length;
+                int diff = newLayers.Length - m_Layers.Length;
                 int start = m_Layers.Length;
 
                 // Added layers get a single neuron so that their new one-element bias array
                 // matches the count.
                 for (int i = 0; i < diff; i++)
-                    oldLayers[start + i] = 1;
+                    newLayers[start + i] = 1;
             }
             else
             {
-                for (int i = 0; i < oldLayers.Length; i++)
-                    oldLayers[i] = m_Layers[i];
+                for (int i = 0; i < newLayers.Length; i++)
+                    newLayers[i] = m_Layers[i];
             }
 
-            if (oldFunctions.Length >= m_Functions.Length)
+            if (newFunctions.Length >= m_Functions.Length)
             {
-                m_Functions.CopyTo(oldFunctions, 0);
+                m_Functions.CopyTo(newFunctions, 0);
 
-                int diff = oldFunctions.Length - m_Functions.Length;
+                int diff = newFunctions.Length - m_Functions.Length;
                 int start = m_Functions.Length;
 
                 // Added layers default to a sigmoid.
                 for (int i = 0; i < diff; i++)
-                    oldFunctions[start + i] = new SigmoidFunction();
+                    newFunctions[start + i] = new SigmoidFunction();
             }
             else
             {
-                for (int i = 0; i < oldFunctions.Length; i++)
-                    oldFunctions[i] = m_Functions[i];
+                for (int i = 0; i < newFunctions.Length; i++)
+                    newFunctions[i] = m_Functions[i];
             }
 
-            if (oldBiases.Length >= m_Biases.Length) 
+            if (newBiases.Length >= m_Biases.Length) 
             {
                 // Existing bias arrays are shared, not copied, so edits to kept layers survive a
                 // resize.
                 for (int i = 0; i < m_Biases.Length; i++)
-                    oldBiases[i] = m_Biases[i];
+                    newBiases[i] = m_Biases[i];
 
-                int diff = oldBiases.Length - m_Biases.Length;
+                int diff = newBiases.Length - m_Biases.Length;
                 int start = m_Biases.Length;
 
                 for (int i = 0; i < diff; i++)
-                    oldBiases[start + i] = new double[1];
+                    newBiases[start + i] = new double[1];
             }
             else
             {
-                for (int i = 0; i < oldBiases.Length; i++)
-                    oldBiases[i] = m_Biases[i];
+                for (int i = 0; i < newBiases.Length; i++)
+                    newBiases[i] = m_Biases[i];
             }
 
-            m_Layers = oldLayers;
-            m_Functions = oldFunctions;
-            m_Biases = oldBiases;
+            m_Layers = newLayers;
+            m_Functions = newFunctions;
+            m_Biases = newBiases;
 
             this.UpdateSelectedLayers();
             // The layer list is reset to the first layer, so the neuron count, function and bias
@@ -608,24 +608,24 @@ namespace GestureRecognizer
             // Shrinking cuts from the end.
             m_Layers[m_SelectedLayer] = (int)this.NeuronsNumericUpDown.Value;
 
-            double[] olds = new double[m_Layers[m_SelectedLayer]];
+            double[] newBiases = new double[m_Layers[m_SelectedLayer]];
 
-            if (olds.Length >= m_Biases[m_SelectedLayer].Length) 
+            if (newBiases.Length >= m_Biases[m_SelectedLayer].Length) 
             {
-                m_Biases[m_SelectedLayer].CopyTo(olds, 0);
-                int diff = olds.Length - m_Biases[m_SelectedLayer].Length;
+                m_Biases[m_SelectedLayer].CopyTo(newBiases, 0);
+                int diff = newBiases.Length - m_Biases[m_SelectedLayer].Length;
                 int oldBiasesLength = m_Biases[m_SelectedLayer].Length;
 
                 for (int i = 0; i < diff; i++)
-                    olds[oldBiasesLength + i] = 1;
+                    newBiases[oldBiasesLength + i] = 1;
             }
             else
             {
-                for (int i = 0; i < olds.Length; i++)
-                    olds[i] = m_Biases[m_SelectedLayer][i];
+                for (int i = 0; i < newBiases.Length; i++)
+                    newBiases[i] = m_Biases[m_SelectedLayer][i];
             }
 
-            m_Biases[m_SelectedLayer] = olds;
+            m_Biases[m_SelectedLayer] = newBiases;
 
             this.UpdateSelectedNeurons();
             // Selecting neuron 0 reloads the bias spinner, so it never shows a bias from a removed
