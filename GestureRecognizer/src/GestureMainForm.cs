@@ -401,21 +401,21 @@ namespace GestureRecognizer
 
         private void DrawGrid(Graphics g)
         {
-            int cant;
+            int lines;
             float x;
 
             // Integer division keeps only full cells, and the loop starts at 1, so no line is
             // drawn on the left or top edge. A grid width or height of zero throws here on the
             // next paint.
-            cant = this.ClientSize.Width / this.m_GridWidth;
-            for (int i = 1; i <= cant; i++)
+            lines = this.ClientSize.Width / this.m_GridWidth;
+            for (int i = 1; i <= lines; i++)
             {
                 x = this.m_GridWidth * i;
                 g.DrawLine(this.m_GridPen, x, 0.0f, x, this.ClientSize.Height);
             }
 
-            cant = this.ClientSize.Height / this.m_GridHeight;
-            for (int i = 1; i <= cant; i++)
+            lines = this.ClientSize.Height / this.m_GridHeight;
+            for (int i = 1; i <= lines; i++)
             {
                 x = this.m_GridHeight * i;
                 g.DrawLine(this.m_GridPen, 0.0f, x, this.ClientSize.Width, x);

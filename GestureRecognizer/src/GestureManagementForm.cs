@@ -261,7 +261,7 @@ namespace GestureRecognizer
 			// 
 			this.TestSetCountLabel.AutoSize = true;
 			this.TestSetCountLabel.Location = new System.Drawing.Point(8, 161);
-			this.TestSetCountLabel.Name = "ValidationSetCountLabel";
+			this.TestSetCountLabel.Name = "TestSetCountLabel";
 			this.TestSetCountLabel.Size = new System.Drawing.Size(55, 13);
 			this.TestSetCountLabel.TabIndex = 12;
 			this.TestSetCountLabel.Text = "VS Count:";

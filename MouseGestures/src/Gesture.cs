@@ -37,7 +37,7 @@ namespace MouseGestures
 		public string Name { get { return m_Name; } }
 		public double Threshold { get { return m_Threshold; } set { m_Threshold = value; } }
 		
-		// Indexer
+		// Point count
 		public int Points { get { return m_Points.Length; } }
 		/// <summary>
 		/// The setter writes straight into the stored array, which may be shared with the array

@@ -116,7 +116,7 @@ namespace NeuralNetworks
 		public NeuralNetwork(int inputs, int[] layers, double[][] biases, IActivationFunction[] layer_functions)
 		{
 			this.Initialize(inputs, layers, biases, layer_functions);
-		} // NeuralNet
+		} // NeuralNetwork
 		#endregion
 
 		#region Methods

@@ -107,7 +107,7 @@ namespace NeuralNetworks.ActivationFunctions
 			writer.WriteStartElement("parameters");
 			writer.WriteAttributeString("alpha", this.m_Alpha.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
-		} // Save
+		} // SerializeParameters
 		/// <summary>
 		/// Reads the hyperbolic tangent function parameters from the given XML reader
 		/// </summary>
@@ -139,6 +139,6 @@ namespace NeuralNetworks.ActivationFunctions
 				this.m_Alpha = 1;
 				throw;
 			}
-		} // Load
+		} // DeserializeParameters
 	} // HyperbolicTangentFunction
 } // NeuralNetworks.ActivationFunctions

@@ -106,7 +106,7 @@ namespace NeuralNetworks.ActivationFunctions
 			// way, so a file loads under any culture.
 			writer.WriteAttributeString("alpha", this.m_Alpha.ToString(CultureInfo.InvariantCulture));
 			writer.WriteEndElement();
-		} // Serialize
+		} // SerializeParameters
 		/// <summary>
 		/// Reads the linear function parameters from the given XML reader
 		/// </summary>
@@ -138,6 +138,6 @@ namespace NeuralNetworks.ActivationFunctions
 				this.m_Alpha = 1;
 				throw;
 			}
-		} // Deserialize
+		} // DeserializeParameters
 	} // LinearFunction
 } // NeuralNetworks.ActivationFunctions
