@@ -394,7 +394,7 @@ namespace GestureRecognizer
                     // of half the maximum gives y1 = 300 - 180 * 0.5 = 210. If every error so far
                     // is zero, the division yields NaN.
                     y1 = y0 - (y0 - 120) * (float)(this.m_Errors[i] / this.m_MaxError);
-                    g.DrawLine(this.m_GesturePen, i * inc, this.ClientSize.Height - 30, i * inc, y1);
+                    g.DrawLine(this.m_GesturePen, i * inc, y0, i * inc, y1);
                 }
             }
         }

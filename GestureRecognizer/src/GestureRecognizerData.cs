@@ -168,14 +168,12 @@ namespace GestureRecognizer
 
         /// <summary>
         /// Reads until the closing gesture_recognizer_data tag, so a shared reader can continue
-        /// after it; the name attribute is read but not kept.
+        /// after it; the name attribute is not kept.
         /// </summary>
         public void Deserialize(XmlReader reader)
         {
             try
             {
-                string name;
-
                 m_GestureFullPath = "";
                 m_TrainingSetFullPath = "";
                 m_TestSetFullPath = "";
@@ -188,7 +186,6 @@ namespace GestureRecognizer
                         case XmlNodeType.Element:
                             if (reader.Name == "gesture_recognizer_data")
                             {
-                                name = reader["name"];
                                 if (ProgressCallback != null)
                                     ProgressCallback("Gesture recognizer main data loaded...");
                             }

@@ -85,7 +85,7 @@ namespace GestureRecognizer
 					this.m_MainForm.AutoCreateGestureSet(
 						this.m_Data, this.m_GestureSet,
 						(int)this.GesturesToCreateNumericUpDown.Value,
-						this.BaseGestureComboBox.SelectedIndex - 1,
+						this.BaseGestureIndex,
 						this.ClearGestureSetCheckBox.Checked);
 				}
 				else
@@ -93,7 +93,7 @@ namespace GestureRecognizer
 					this.m_MainForm.ManualCreateGestureSet(
 						this.m_Data, this.m_GestureSet,
 						(int)this.GesturesToCreateNumericUpDown.Value,
-						this.BaseGestureComboBox.SelectedIndex - 1,
+						this.BaseGestureIndex,
 						this.ClearGestureSetCheckBox.Checked);
 				}
 			}
@@ -121,7 +121,7 @@ namespace GestureRecognizer
 			{
 				this.BaseGesturePanel.Gesture = this.BaseGestureComboBox.SelectedIndex == 0 ?
 					this.m_Data.Gesture :
-					this.m_GestureSet[this.BaseGestureComboBox.SelectedIndex - 1];
+					this.m_GestureSet[this.BaseGestureIndex];
 			}
 			else
 			{

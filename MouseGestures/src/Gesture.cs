@@ -96,7 +96,7 @@ namespace MouseGestures
 			// Fill or reduce points according to the desired size
 			List<PointF> points = new List<PointF>(m_Points);
 			// If the size is already equal, ReducePoints runs with a delta of 0 and does nothing.
-			if((npoints) > m_Points.Length)
+			if(npoints > m_Points.Length)
 				ExpandPoints(points, npoints);
 			else 
 				ReducePoints(points, npoints);
@@ -373,9 +373,7 @@ namespace MouseGestures
 		public static int GetFirstIndexMinSegment(List<PointF> points)
 		{
 			// Get each segment length
-			double[] lengths = new double[points.Count - 1];
-			// The array allocated above is replaced at once.
-			lengths = GetSegmentsLengths(points);
+			double[] lengths = GetSegmentsLengths(points);
 			
 			// Search for lowest-length segment
 			int index = 0;
@@ -394,8 +392,7 @@ namespace MouseGestures
 		public static int GetFirstIndexMaxSegment(List<PointF> points)
 		{
 			// Get each segment length
-			double[] lengths = new double[points.Count - 1];
-			lengths = GetSegmentsLengths(points);
+			double[] lengths = GetSegmentsLengths(points);
 			
 			// Search for highest-length segment
 			int index = 0;

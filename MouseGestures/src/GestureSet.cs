@@ -173,10 +173,10 @@ namespace MouseGestures
 			float max_dx = GetMaxDeltaX(base_gesture), max_dy = GetMaxDeltaY(base_gesture);
 			
 			// Compute the C value...
-			float C = (float)Math.Min(max_dx, max_dy);
+			float C = Math.Min(max_dx, max_dy);
 			// This falls back to the larger delta when one axis has no movement, for example in a
 			// purely horizontal stroke.
-			if(C == 0) C = (float)Math.Max(max_dx, max_dy); // ...but avoid 0's
+			if(C == 0) C = Math.Max(max_dx, max_dy); // ...but avoid 0's
 			C /= 3;
 			
 			// Avoid strange 0's
