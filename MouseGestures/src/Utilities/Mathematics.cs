@@ -76,15 +76,15 @@ namespace MouseGestures.Utilities
 		/// </summary>
 		public static double[] Normalize(double[] values)
 		{
-			double u = ComputeMean(values);
-			double v = ComputeStandardDeviation(values, u);
+			double mean = ComputeMean(values);
+			double deviation = ComputeStandardDeviation(values, mean);
 			double[] result = new double[values.Length];
 			for(int i = 0; i < values.Length; i++)
 			{
 				// Sigmoid of the z-score maps each value into (0,1) with the mean at 0.5. Example:
 				// values {1,3} give mean 2, deviation 1, so 1/(1+e^1)≈0.269 and 1/(1+e^-1)≈0.731.
 				// If all values are equal the deviation is 0 and the result is NaN.
-				result[i] = 1.0f / (1.0f + Math.Exp(-(values[i] - u) / v));
+				result[i] = 1.0f / (1.0f + Math.Exp(-(values[i] - mean) / deviation));
 			}
 			return result;
 		}		

@@ -57,7 +57,7 @@ namespace NeuralNetworks.Training
         }
 
         /// <summary>
-        /// Learning rates obtained .
+        /// Gets or sets the learning rate of each layer.
         /// </summary>
         public double[] LearningRates
         {
@@ -69,7 +69,7 @@ namespace NeuralNetworks.Training
         /// Gets or sets a move coefficient.
         /// </summary>
         /// 
-        /// <remarks>The move value is value in the interval of .
+        /// <remarks>The move value lies between 0 and 1.
         /// The greater value means that neural unit will be more
         /// sensitive to the recent changes, but also may be incapable to
         /// reach optimal weights.</remarks>
